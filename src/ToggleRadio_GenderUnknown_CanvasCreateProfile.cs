@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The unknown gender toggle. Selecting it switches the portrait, and hovering changes its
+/// background.
+/// </summary>
+public class ToggleRadio_GenderUnknown_CanvasCreateProfile : MonoBehaviour
+{
+    //-------------------------------------
+
+    // Scripts
+
+    [Header("Scripts")]
+
+    public Canvas_CreateProfile Canvas_CreateProfile_Script;
+
+    public Torberel_HTTP Torberel_HTTP_Script;
+
+    //-------------------------------------
+
+    // Game Objects
+
+    [Header("Game Objects")]
+
+    public Canvas Canvas_CreateProfile_GO;
+
+    public Image Image_ToggleRadioGenderUnknown_Background_CanvasCreateProfile_GO;
+
+    public Sprite Sprite_ToggleRadioGenderUnknown_PointerEnter_CanvasCreateProfile_GO;
+
+    public Sprite Sprite_ToggleRadioGenderUnknown_PointerExit_CanvasCreateProfile_GO;
+
+    public Toggle ToggleRadio_GenderUnknown_CanvasCreateProfile_GO;
+
+    //.......................................................
+
+    public void OnValueChange()
+    {
+        if (ToggleRadio_GenderUnknown_CanvasCreateProfile_GO.interactable == true)
+        {
+            if (Canvas_CreateProfile_GO.enabled == true)
+            {
+                if (Torberel_HTTP_Script.HTTP_active == false)
+                {
+                    // 2 is the Unknown slot in SetPortrait's gender array. It must be set before
+                    // SetPortrait, which reads it to build the path.
+                    Canvas_CreateProfile_Script.GenderIndex = 2;
+                    Canvas_CreateProfile_Script.SetPortrait();
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// No hover highlight is shown while the toggle is not interactable or a request is in flight.
+    /// </summary>
+    public void OnPointerEnter()
+    {
+        if (ToggleRadio_GenderUnknown_CanvasCreateProfile_GO.interactable == true)
+        {
+            if (Torberel_HTTP_Script.HTTP_active == false)
+            {
+                Image_ToggleRadioGenderUnknown_Background_CanvasCreateProfile_GO.sprite = Sprite_ToggleRadioGenderUnknown_PointerEnter_CanvasCreateProfile_GO;
+            }
+        }
+    }
+
+    public void OnPointerExit()
+    {
+        // This is not guarded, so leaving always restores the normal background.
+        Image_ToggleRadioGenderUnknown_Background_CanvasCreateProfile_GO.sprite = Sprite_ToggleRadioGenderUnknown_PointerExit_CanvasCreateProfile_GO;
+    }
+}
