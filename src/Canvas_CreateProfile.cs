@@ -114,9 +114,9 @@ public class Canvas_CreateProfile : MonoBehaviour
         // to vary the seed between calls.
         UnityEngine.Random.InitState((int)DateTime.Now.Ticks);
 
-        // The float overload returns a value in [0, 3]. The casts below truncate it, so 0.x means
-        // male and 1.x means female. Anything from 2.0 upward, including exactly 3, means unknown.
-        GenderIndex = UnityEngine.Random.Range(0f, 3f);
+        // The int overload excludes its maximum, so this gives 0 (male), 1 (female) or 2 (unknown),
+        // the whole index every reader of GenderIndex expects.
+        GenderIndex = UnityEngine.Random.Range(0, 3);
         if ((int)GenderIndex == 0)
         {
             ToggleRadio_GenderMale_CanvasCreateProfile_GO.isOn = true;
@@ -130,11 +130,11 @@ public class Canvas_CreateProfile : MonoBehaviour
             ToggleRadio_GenderUnknown_CanvasCreateProfile_GO.isOn = true;
         }
 
-        // The int overload excludes its upper bound, so Range(1, 38) gives 1 to 37 and Range(1,
-        // 16) gives 1 to 15.
-        PortraitIndex_Male = UnityEngine.Random.Range(1, NumberOfMales);
-        PortraitIndex_Female = UnityEngine.Random.Range(1, NumberOfFemales);
-        PortraitIndex_Unknown = UnityEngine.Random.Range(1, NumberOfUnknowns);
+        // The int overload excludes its upper bound, so Range(1, 38 + 1) gives 1 to 38 and Range(1,
+        // 16 + 1) gives 1 to 16.
+        PortraitIndex_Male = UnityEngine.Random.Range(1, NumberOfMales + 1);
+        PortraitIndex_Female = UnityEngine.Random.Range(1, NumberOfFemales + 1);
+        PortraitIndex_Unknown = UnityEngine.Random.Range(1, NumberOfUnknowns + 1);
 
         SetPortrait();
     }
