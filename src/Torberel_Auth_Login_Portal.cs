@@ -15,8 +15,8 @@ public class Torberel_Auth_Login_Portal : MonoBehaviour {
   public Torberel_Auth_Login_Jalrolio      Torberel_Auth_Login_Jalrolio_Script;
   public SFX_Notifications           SFX_Notifications_Script;
   [Header("Game Objects")]
-  public Canvas_Login                Canvas_Login_GO;
-  public Canvas_Signup               Canvas_Signup_GO;
+  public Canvas                      Canvas_Login_GO;
+  public Canvas                      Canvas_Signup_GO;
   public Text                        Text_StatusMessage_GO;
   public Text                        Text_StatusMessage_CanvasLogin_GO;
   public Text                        Text_StatusMessage_CanvasSignup_GO;

@@ -21,11 +21,12 @@ namespace Tests
         public readonly string Data;
         public readonly List<string> Lines = new List<string>();
         readonly List<long> frames = new List<long>();
-        readonly bool ownServer;
+        readonly bool ownServer, ownData;
 
         public Game(StandInServer server = null, string data = null)
         {
             ownServer = server == null;
+            ownData = data == null;
             Server = server ?? new StandInServer(FreePort(), FreePort());
             Data = data ?? Directory.CreateTempSubdirectory("game").FullName;
             Engine.Output = line => { Lines.Add(line); frames.Add(Engine.FrameCount); };
@@ -91,6 +92,7 @@ namespace Tests
         {
             Engine.Output = Console.WriteLine;
             if (ownServer) Server.Dispose();
+            if (ownData) Directory.Delete(Data, true);
         }
     }
 }

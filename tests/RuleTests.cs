@@ -83,10 +83,9 @@ namespace Tests
         [Fact]
         public void Log_in_with_the_server_down_unlocks_the_screen()
         {
-            var data = Directory.CreateTempSubdirectory("game").FullName;
             var server = new StandInServer(Game.FreePort(), Game.FreePort());
             server.Dispose();
-            using var game = new Game(server, data);
+            using var game = new Game(server);
             game.LogIn("nina", "pw");
             Assert.Equal("Server temporarily unavailable", game.Status("CanvasLogin"));
             Assert.False(Game.Find<Torberel_HTTP>("Torberel_HTTP").HTTP_active);
