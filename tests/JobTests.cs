@@ -260,6 +260,11 @@ namespace Tests
             game.Play("wait 6");
             Assert.True(game.FrameOf("Image_BarLoading_Fill: fill 0.45") - game.FrameOf("Image_BarLoading_Fill: fill 0.33") >= 45);
             Assert.True(game.Saw("SceneManager: loaded FiefMap"));
+
+            Backend_Data.singleton.LoadXML_PlayerDownload("<game_data/>");
+            Engine.LoadScene("FiefMap");
+            game.Play("wait 1");
+            Assert.NotNull(Game.Find<Planet>("System_0_Home"));
         }
     }
 }

@@ -87,7 +87,7 @@ namespace UnityEngine
         public static int width { get; private set; }
         public static int height { get; private set; }
         public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get; set; }
+        public static Resolution currentResolution { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -103,7 +103,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {
@@ -196,17 +196,15 @@ namespace UnityEngine
         internal static void Clear() => registry.Clear();
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float Seconds;
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         readonly string scene;
         bool allow;

@@ -129,7 +129,7 @@ namespace UnityEngine.EventSystems
 {
     public static class EventSystem
     {
-        public static UI.Selectable Selected { get; private set; }
+        internal static UI.Selectable Selected { get; private set; }
         internal static UI.Selectable FocusedThisFrame { get; private set; }
 
         internal static void SetSelected(UI.Selectable selectable)
