@@ -117,10 +117,10 @@ namespace Example
                 }
                 if (go.GetComponent<InputField>() is InputField field && own != null)
                 {
-                    var update = own.GetType().GetMethods().First(m => m.Name.StartsWith("Update") && m.Name != "Update");
-                    field.onValueChanged = () => update.Invoke(own, null);
-                    field.onSelect = () => own.GetType().GetMethod("OnSelect")?.Invoke(own, null);
-                    field.onDeselect = () => own.GetType().GetMethod("OnDeselect")?.Invoke(own, null);
+                    string update = own.GetType().GetMethods().First(m => m.Name.StartsWith("Update") && m.Name != "Update").Name;
+                    field.onValueChanged = () => Engine.Call(own, update);
+                    field.onSelect = () => Engine.Call(own, "OnSelect");
+                    field.onDeselect = () => Engine.Call(own, "OnDeselect");
                 }
                 if (go.GetComponent<Canvas>() is Canvas canvas) canvas.enabled = !Hidden.Contains(go.name);
                 if (go.GetComponent<Image>() is Image image && go.name == "Image_BarLoading_Fill") image.fillAmount = 0;

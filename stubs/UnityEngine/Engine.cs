@@ -124,7 +124,8 @@ namespace UnityEngine
             pendingOperation = operation;
         }
 
-        internal static void Call(MonoBehaviour behaviour, string name)
+        /// <summary>Calls a script's parameterless method by name, private ones included.</summary>
+        public static void Call(MonoBehaviour behaviour, string name)
         {
             var method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             if (method != null) Guard(() => method.Invoke(behaviour, null));
