@@ -68,8 +68,7 @@ public class Torberel_Account_ContactDetails_Portal : MonoBehaviour {
     formData.AddField("email", Backend_Account.singleton.email);
 
     System.Collections.Generic.Dictionary<string, string> formHeader = formData.headers;
-    int CSRF_locationOf_expires = Backend_Account.singleton.portal_csrf_token.IndexOf("; expires=");
-    formHeader.Add("Cookie"    , Backend_Account.singleton.portal_session_id + "; " + Backend_Account.singleton.portal_csrf_token.Substring(1, CSRF_locationOf_expires - 1));
+    formHeader.Add("Cookie"    , Backend_Account.singleton.portal_session_id + "; " + Backend_Account.singleton.portal_csrf_token.Substring(1, CSRF_locationOf_Expires - 1));
 
     WWW request = new WWW(Backend_Account.singleton.portal_url + "/accounts/contact_details/registration/", formData.data, formHeader);
     StartCoroutine(Torberel_HTTP_Script.HTTP_Request(request, (response, error) => {
