@@ -18,7 +18,7 @@ public class Button_Signup_CanvasSignup : MonoBehaviour
     public Button Button_Signup_CanvasSignup_GO;
     public Canvas Canvas_DialogBoxOK_GO;
     public Canvas Canvas_DialogBoxYesNo_GO;
-    public Canvas_Signup Canvas_Signup_GO;
+    public Canvas Canvas_Signup_GO;
     public Image Image_ButtonSignup_Border_CanvasSignup_GO;
     public Image Image_ButtonSignup_Foreground_CanvasSignup_GO;
     public Sprite Sprite_ButtonSignup_Border_PointerEnter_CanvasSignup_GO;

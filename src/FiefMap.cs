@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 using TMPro;
 
+using System.Globalization;
 using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
@@ -184,8 +185,8 @@ public class FiefMap : MonoBehaviour
             tmp_text.SetText(node["name"].InnerText);
 
             // 2D x/y graph vector2
-            float x = float.Parse(node["x_coordinate"].InnerText);
-            float y = float.Parse(node["y_coordinate"].InnerText);
+            float x = float.Parse(node["x_coordinate"].InnerText, CultureInfo.InvariantCulture);
+            float y = float.Parse(node["y_coordinate"].InnerText, CultureInfo.InvariantCulture);
             Fief_Systems_List[system_counter].transform.localPosition = new Vector3(x, y, -6.0f);
             Fief_SystemNames_List[system_counter].transform.localPosition = new Vector3(x, y, -6.0f);
             // The stored grid coordinates are truncated toward zero, so 12.9 becomes 12 and -3.7
@@ -195,14 +196,14 @@ public class FiefMap : MonoBehaviour
             
             // Habitability Index
             if(node["habitability_index"].InnerText.ToString() != "?"){
-                planet_script.habitability_index = float.Parse(node["habitability_index"].InnerText);
+                planet_script.habitability_index = float.Parse(node["habitability_index"].InnerText, CultureInfo.InvariantCulture);
             }
 
             // Length of day
-            planet_script.length_of_day_hr = float.Parse(node["length_of_day"].InnerText);
+            planet_script.length_of_day_hr = float.Parse(node["length_of_day"].InnerText, CultureInfo.InvariantCulture);
             
             // Axial tilt
-            planet_script.axial_tilt_degree = float.Parse(node["axial_tilt"].InnerText);
+            planet_script.axial_tilt_degree = float.Parse(node["axial_tilt"].InnerText, CultureInfo.InvariantCulture);
             // Random spin about Y so planets do not all face the same way, then the axial tilt
             // about Z.
             Fief_Systems_List[system_counter].transform.Rotate(0.0f, Random.Range(0.0f, 360.0f), planet_script.axial_tilt_degree);

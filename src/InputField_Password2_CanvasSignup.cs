@@ -13,7 +13,7 @@ public class InputField_Password2_CanvasSignup : MonoBehaviour
     public SFX_InputField SFX_InputField_Script;
 
     [Header("Game Objects")]
-    public Canvas_Signup Canvas_Signup_GO;
+    public Canvas Canvas_Signup_GO;
     public Canvas Canvas_DialogBoxOK_GO;
     public Canvas Canvas_DialogBoxYesNo_GO;
     public InputField InputField_Email_CanvasSignup_GO;

@@ -153,10 +153,10 @@ public class Torberel_Auth_Login_Jalrolio : MonoBehaviour {
       if (request.responseHeaders["SET-COOKIE"].Contains("sessionid")) {
         string temp = request.responseHeaders["SET-COOKIE"];
         int SessionID_locationOf_Equal   = temp.IndexOf("sessionid=");
-        int SessionID_locationOf_Expires = temp.IndexOf("; expires=");
+        int SessionID_locationOf_Expires = temp.IndexOf("; expires=", SessionID_locationOf_Equal);
         // The substring starts at "sessionid=", so the stored value keeps the "sessionid=" prefix.
-        // Its length is the expires index minus one, counted from that start.
-        Backend_Account.singleton.jalrolio_session_id = temp.Substring(SessionID_locationOf_Equal, SessionID_locationOf_Expires - 1);
+        // It ends at the "; expires=" that follows that start.
+        Backend_Account.singleton.jalrolio_session_id = temp.Substring(SessionID_locationOf_Equal, SessionID_locationOf_Expires - SessionID_locationOf_Equal);
 
         // Remember Me Feature
         if (ToggleSquare_RememberMe_CanvasLogin_GO.isOn == true || ToggleSquare_RememberMe_CanvasSignup_GO.isOn == true) { Backend_Account.singleton.SaveCookies(); }

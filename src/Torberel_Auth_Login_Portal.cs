@@ -108,8 +108,8 @@ public class Torberel_Auth_Login_Portal : MonoBehaviour {
       if (request.responseHeaders["SET-COOKIE"].Contains("sessionid")) {
         string temp = request.responseHeaders["SET-COOKIE"];
         int SessionID_locationOf_Equal   = temp.IndexOf("sessionid=");
-        int SessionID_locationOf_Expires = temp.IndexOf("; expires=");
-        Backend_Account.singleton.portal_session_id = temp.Substring(SessionID_locationOf_Equal, SessionID_locationOf_Expires - 1);
+        int SessionID_locationOf_Expires = temp.IndexOf("; expires=", SessionID_locationOf_Equal);
+        Backend_Account.singleton.portal_session_id = temp.Substring(SessionID_locationOf_Equal, SessionID_locationOf_Expires - SessionID_locationOf_Equal);
       }
     }
     catch { }
@@ -150,8 +150,7 @@ public class Torberel_Auth_Login_Portal : MonoBehaviour {
       int CSRF_locationOf_Equal   = Backend_Account.singleton.portal_csrf_token.IndexOf("=");
       int CSRF_locationOf_Expires = Backend_Account.singleton.portal_csrf_token.IndexOf("; expires=");
       int CSRF_Adjust;
-      // Unlike the other cuts, the Windows editor gets 11 here.
-      if (Application.platform == RuntimePlatform.Android) { CSRF_Adjust = 10; }
+      if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor) { CSRF_Adjust = 10; }
       else { CSRF_Adjust = 11; }
       formData.AddField("csrfmiddlewaretoken", Backend_Account.singleton.portal_csrf_token.Substring(CSRF_locationOf_Equal + 1, CSRF_locationOf_Expires - CSRF_Adjust));
       

@@ -46,9 +46,8 @@ public class Torberel_Auth_Signup_Portal : MonoBehaviour {
   void Portal_GetCSRF_end(WWW request, bool error) {
     if (PostDebugMessages) { Debug.Log("Portal_GetCSRF_end"); }
 
-    // Skipped when error is set. With no SET-COOKIE header this indexer throws, because there is
-    // no try here.
-    if (!error && request.responseHeaders["SET-COOKIE"].Contains("csrftoken")) { Backend_Account.singleton.portal_csrf_token = request.responseHeaders["SET-COOKIE"]; }
+    // Skipped when error is set. A reply with no SET-COOKIE header leaves the token empty.
+    if (!error && request.responseHeaders.ContainsKey("SET-COOKIE") && request.responseHeaders["SET-COOKIE"].Contains("csrftoken")) { Backend_Account.singleton.portal_csrf_token = request.responseHeaders["SET-COOKIE"]; }
 
     if (Backend_Account.singleton.portal_csrf_token != string.Empty) {
       Portal_Signup_start();
@@ -93,12 +92,12 @@ public class Torberel_Auth_Signup_Portal : MonoBehaviour {
   void Portal_Signup_end(WWW request, bool error) {
     if (PostDebugMessages) { Debug.Log("Portal_Signup_end"); }
 
-    // Not wrapped in a try, so a reply without SET-COOKIE throws and stops this callback.
-    if (request.responseHeaders["SET-COOKIE"].Contains("sessionid")) { // Attempt to fetch SessionID cookie
+    // A reply without SET-COOKIE leaves the session id empty.
+    if (request.responseHeaders.ContainsKey("SET-COOKIE") && request.responseHeaders["SET-COOKIE"].Contains("sessionid")) { // Attempt to fetch SessionID cookie
       string temp = request.responseHeaders["SET-COOKIE"];
       int SessionID_locationOf_Equal   = temp.IndexOf("sessionid=");
-      int SessionID_locationOf_Expires = temp.IndexOf("; expires=");
-      Backend_Account.singleton.portal_session_id = temp.Substring(SessionID_locationOf_Equal, SessionID_locationOf_Expires - 1);
+      int SessionID_locationOf_Expires = temp.IndexOf("; expires=", SessionID_locationOf_Equal);
+      Backend_Account.singleton.portal_session_id = temp.Substring(SessionID_locationOf_Equal, SessionID_locationOf_Expires - SessionID_locationOf_Equal);
     }
 
 

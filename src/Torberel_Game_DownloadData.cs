@@ -51,9 +51,8 @@ public class Torberel_Game_DownloadData : MonoBehaviour
         }
         catch {}
 
-        // Success is judged by the token alone, so a token set even on an error response still
-        // proceeds; the error block further down then also runs.
-        if (Backend_Account.singleton.jalrolio_csrf_token != string.Empty)
+        // A token set on an error response doesn't count; the error block further down handles it.
+        if (Backend_Account.singleton.jalrolio_csrf_token != string.Empty && !error)
         {
             Image_BarLoading_Fill_GO.fillAmount = 0.15f;
             Text_StatusMessage_CanvasDataDownload_GO.text = "Downloading data...";

@@ -25,9 +25,9 @@ public class Torberel_HTTP : MonoBehaviour
         // Every request waits at least one second before its result is checked.
         yield return new WaitForSeconds(1f);
 
-        // This loop never yields, so it blocks the main thread until the request finishes.
+        // Yields a frame at a time until the request finishes, so the game keeps running meanwhile.
         while (true)
-        { if (request.isDone)  { break; } }
+        { if (request.isDone)  { break; } yield return null; }
 
         yield return new WaitForEndOfFrame();
 
@@ -74,9 +74,9 @@ public class Torberel_HTTP : MonoBehaviour
 
             string requestStatusString = string.Empty;
 
-            // The STATUS key is read without a presence check; a header set lacking it throws
-            // here.
-            if (request.responseHeaders.Count > 0)
+            // A header set lacking the STATUS key leaves the status empty, which counts as an error
+            // below.
+            if (request.responseHeaders.ContainsKey("STATUS"))
             { requestStatusString = request.responseHeaders["STATUS"]; }
 
 

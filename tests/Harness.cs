@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Example;
 using Server;
 using UnityEngine;
@@ -23,14 +25,14 @@ namespace Tests
         readonly List<long> frames = new List<long>();
         readonly bool ownServer, ownData;
 
-        public Game(StandInServer server = null, string data = null)
+        public Game(StandInServer server = null, string data = null, string portal = null)
         {
             ownServer = server == null;
             ownData = data == null;
             Server = server ?? new StandInServer(FreePort(), FreePort());
             Data = data ?? Directory.CreateTempSubdirectory("game").FullName;
             Engine.Output = line => { Lines.Add(line); frames.Add(Engine.FrameCount); };
-            Player.Start(Server.PortalUrl, Server.JalrolioUrl, Data);
+            Player.Start(portal ?? Server.PortalUrl, Server.JalrolioUrl, Data);
         }
 
         /// <summary>The same data folder and server, started again.</summary>
@@ -94,5 +96,50 @@ namespace Tests
             if (ownServer) Server.Dispose();
             if (ownData) Directory.Delete(Data, true);
         }
+    }
+
+    /// <summary>Passes requests on to a site of the stand-in server and, as Django does when it logs a
+    /// user in, sets a new csrftoken cookie ahead of each sessionid cookie of the replies; keeps the
+    /// Cookie headers sent to its /gateway/.</summary>
+    public sealed class CsrfRotatingSite : IDisposable
+    {
+        static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false, UseCookies = false });
+        readonly HttpListener listener = new HttpListener();
+        public readonly string Url = "http://127.0.0.1:" + Game.FreePort();
+        public readonly List<string> GatewayCookies = new List<string>();
+
+        public CsrfRotatingSite(string site)
+        {
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    var context = await listener.GetContextAsync();
+                    var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), site + context.Request.RawUrl);
+                    if (context.Request.HasEntityBody)
+                    {
+                        request.Content = new StreamContent(context.Request.InputStream);
+                        request.Content.Headers.TryAddWithoutValidation("Content-Type", context.Request.ContentType);
+                    }
+                    string cookie = context.Request.Headers["Cookie"];
+                    if (cookie != null) request.Headers.TryAddWithoutValidation("Cookie", cookie);
+                    if (context.Request.Url.AbsolutePath == "/gateway/") lock (GatewayCookies) GatewayCookies.Add(cookie);
+                    using var reply = await client.SendAsync(request);
+                    context.Response.StatusCode = (int)reply.StatusCode;
+                    foreach (var set in reply.Headers.TryGetValues("Set-Cookie", out var sets) ? sets : Array.Empty<string>())
+                    {
+                        if (set.StartsWith("sessionid=")) context.Response.Headers.Add("Set-Cookie", "csrftoken=" + new string('r', 64) + set.Substring(set.IndexOf(';')));
+                        context.Response.Headers.Add("Set-Cookie", set);
+                    }
+                    byte[] body = await reply.Content.ReadAsByteArrayAsync();
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+        }
+
+        public void Dispose() => listener.Close();
     }
 }

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -91,6 +93,22 @@ namespace Tests
             Assert.Equal("Username not available", again.Status("CanvasSignup"));
             again.Play("type InputField_Login_CanvasSignup jösé", "click Button_Signup_CanvasSignup", "wait 4");
             Assert.Equal("Login can only contain letters, digits, and @/./+/-/_", again.Status("CanvasSignup"));
+
+            // The Portal goes away between the CSRF page and the sign-up post: the screen unlocks.
+            again.Play("type InputField_Login_CanvasSignup uma", "click Button_Signup_CanvasSignup", "wait 0.5");
+            again.Server.Dispose();
+            again.Play("wait 3");
+            Assert.Equal("Unable to log in. Please try again", again.Status("CanvasSignup"));
+            Assert.True(Game.Find<InputField>("InputField_Login_CanvasSignup").interactable);
+
+            // A Portal that sets a new csrftoken ahead of the session cookie gets the session back alone.
+            using var server = new StandInServer(Game.FreePort(), Game.FreePort());
+            using var rotating = new CsrfRotatingSite(server.PortalUrl);
+            using var third = new Game(server, portal: rotating.Url);
+            third.SignUp("vera", "pw");
+            Assert.True(Game.Find<Canvas>("Canvas_CreateProfile").enabled);
+            Assert.Equal(2, rotating.GatewayCookies.Count);
+            Assert.All(rotating.GatewayCookies, cookie => Assert.Matches("^sessionid=\\w+; csrftoken=\\w+$", cookie));
         }
 
         [Fact]
@@ -158,7 +176,10 @@ namespace Tests
         public void Fief_map_shows_the_systems_zooms_pans_and_plays_the_jukebox()
         {
             using var game = new Game();
-            game.NewPlayerOnMap("ivan", "Petrov");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR"); // a decimal comma; the data has dots
+            try { game.NewPlayerOnMap("ivan", "Petrov"); }
+            finally { CultureInfo.CurrentCulture = culture; }
             var systems = Backend_Data.singleton.playerData_xmlDocument.SelectNodes("/game_data/system");
             for (int i = 0; i < systems.Count; i++)
             {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -78,6 +80,17 @@ namespace Tests
             Assert.Equal(new[] { true, true, true, false }, results);
             Assert.Equal("Server temporarily unavailable", game.Status("CanvasLogin"));
             Assert.Equal(3, game.Lines.Count(l => l == "AudioSource_Notification_Warning: sound AudioClip_Notification_Warning"));
+
+            // A request that gets no answer lets the frames go on until it ends.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            var hanging = new WWW("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+            http.StartCoroutine(http.HTTP_Request(hanging, (response, error) => results.Add(error)));
+            game.Play("wait 1.2");
+            Assert.Equal(4, results.Count);
+            silent.Stop();
+            game.Play("wait 0.2");
+            Assert.True(results[4]);
         }
 
         [Fact]

@@ -113,9 +113,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs that many seconds of frames at full speed, but a frame waits, at most its real
+        /// length, for the requests in flight, as they would have that time at the real frame rate.</summary>
         public static void RunSeconds(double seconds)
         {
-            for (long frames = (long)Math.Round(seconds * 60); frames > 0 && !HasQuit; frames--) Frame();
+            for (long frames = (long)Math.Round(seconds * 60); frames > 0 && !HasQuit; frames--)
+            {
+                System.Threading.SpinWait.SpinUntil(() => WWW.InFlight == 0, 17);
+                Frame();
+            }
         }
 
         internal static void RequestScene(string name, AsyncOperation operation)

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -15,6 +16,8 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false, UseCookies = false }) { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task sending;
+        static int inFlight;
+        internal static int InFlight => Volatile.Read(ref inFlight);
 
         public bool isDone => sending.IsCompleted;
         public string text { get; private set; } = string.Empty;
@@ -25,6 +28,7 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
+            Interlocked.Increment(ref inFlight);
             sending = Send(url, postData, headers ?? new Dictionary<string, string>());
         }
 
@@ -55,6 +59,10 @@ namespace UnityEngine
             catch (Exception e)
             {
                 error = e.Message;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref inFlight);
             }
         }
     }
