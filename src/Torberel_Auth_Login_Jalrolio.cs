@@ -130,10 +130,9 @@ public class Torberel_Auth_Login_Jalrolio : MonoBehaviour {
     formData.AddField("csrfmiddlewaretoken", Backend_Account.singleton.jalrolio_csrf_token.Substring(CSRF_locationOf_Equal + 1, CSRF_locationOf_Expires - CSRF_Adjust));
 
     System.Collections.Generic.Dictionary<string, string> formHeader = formData.headers;
-    int CSRF_locationOf_expires = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("; expires=");
     // The Cookie header is the saved session id, then the CSRF header from its second character up
     // to just before "; expires=".
-    formHeader.Add("Cookie", Backend_Account.singleton.jalrolio_session_id + "; " + Backend_Account.singleton.jalrolio_csrf_token.Substring(1, CSRF_locationOf_expires - 1));
+    formHeader.Add("Cookie", Backend_Account.singleton.jalrolio_session_id + "; " + Backend_Account.singleton.jalrolio_csrf_token.Substring(1, CSRF_locationOf_Expires - 1));
     formHeader.Add("User-Agent", "Unity Imperium Reclaimed Client");
 
     WWW request = new WWW(Backend_Account.singleton.jalrolio_url + "/jalrolio/gateway/", formData.data, formHeader);

@@ -142,8 +142,7 @@ public class Torberel_Auth_Signup_Portal : MonoBehaviour {
       formData.AddField("csrfmiddlewaretoken", Backend_Account.singleton.portal_csrf_token.Substring(CSRF_locationOf_Equal + 1, CSRF_locationOf_Expires - CSRF_Adjust));
 
       System.Collections.Generic.Dictionary<string, string> formHeader = formData.headers;
-      int CSRF_locationOf_expires = Backend_Account.singleton.portal_csrf_token.IndexOf("; expires=");
-      formHeader.Add("Cookie"    , Backend_Account.singleton.portal_session_id + "; " + Backend_Account.singleton.portal_csrf_token.Substring(1, CSRF_locationOf_expires-1));
+      formHeader.Add("Cookie"    , Backend_Account.singleton.portal_session_id + "; " + Backend_Account.singleton.portal_csrf_token.Substring(1, CSRF_locationOf_Expires-1));
       formHeader.Add("User-Agent", "Unity Imperium Reclaimed Client");
 
       WWW request = new WWW(Backend_Account.singleton.portal_url + "/gateway/", formData.data, formHeader);

@@ -116,11 +116,9 @@ public class Torberel_Game_CreateFamilyProfile : MonoBehaviour
         // is kept.
         Dictionary<string, string> headers = form.headers;
 
-        int expiresIndexString = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("; expires=");
-
         // Sends the session id plus the cookie text from its second character up to "; expires=",
         // so the server sees both cookies on this request.
-        headers.Add("Cookie", Backend_Account.singleton.jalrolio_session_id + "; " + Backend_Account.singleton.jalrolio_csrf_token.Substring(1, expiresIndexString - 1));
+        headers.Add("Cookie", Backend_Account.singleton.jalrolio_session_id + "; " + Backend_Account.singleton.jalrolio_csrf_token.Substring(1, expiresIndex - 1));
         headers.Add("User-Agent", "Unity Imperium Reclaimed Client");
 
         

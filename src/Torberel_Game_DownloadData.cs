@@ -110,9 +110,7 @@ public class Torberel_Game_DownloadData : MonoBehaviour
 
         Dictionary<string, string> headers = form.headers;
 
-        int expiresIndexString = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("; expires=");
-
-        headers.Add("Cookie", Backend_Account.singleton.jalrolio_session_id + "; " + Backend_Account.singleton.jalrolio_csrf_token.Substring(1, expiresIndexString - 1));
+        headers.Add("Cookie", Backend_Account.singleton.jalrolio_session_id + "; " + Backend_Account.singleton.jalrolio_csrf_token.Substring(1, expiresIndex - 1));
         headers.Add("User-Agent", "Unity Imperium Reclaimed Client");
  
         WWW request = new WWW(Backend_Account.singleton.jalrolio_url + "/jalrolio/download/unity/", form.data, headers);
