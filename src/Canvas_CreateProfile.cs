@@ -147,7 +147,7 @@ public class Canvas_CreateProfile : MonoBehaviour
     public void SetPortrait()
     {
         // The order must match GenderIndex: 0 is Male, 1 is Female, 2 is Unknown.
-        string[] getGender = { "Male", "Female", "Unknown" };
+        string[] genderNames = { "Male", "Female", "Unknown" };
 
         if (ToggleRadio_GenderMale_CanvasCreateProfile_GO.isOn == true)
         {
@@ -169,11 +169,11 @@ public class Canvas_CreateProfile : MonoBehaviour
         {
             // Pads single digits to two places. For example, 7 gives "Avatar_Male_07" and 12 gives
             // "Avatar_Male_12".
-            pathSprite = "Avatar_" + getGender[(int)GenderIndex] + "_0" + PortraitIndex;
+            pathSprite = "Avatar_" + genderNames[(int)GenderIndex] + "_0" + PortraitIndex;
         }
         else
         {
-            pathSprite = "Avatar_" + getGender[(int)GenderIndex] + "_" + PortraitIndex;
+            pathSprite = "Avatar_" + genderNames[(int)GenderIndex] + "_" + PortraitIndex;
         }
 
         // Create pathSprite (Sprites/Avatars/Male/Avatar_Male_01)

@@ -90,7 +90,7 @@ public class Torberel_Game_CreateFamilyProfile : MonoBehaviour
 
         // Both indexes come from the raw SET-COOKIE string; if "; expires=" is absent IndexOf
         // returns -1 and the Substring calls below throw.
-        int firstnameIndex = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("=");
+        int equalsIndex = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("=");
         int expiresIndex = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("; expires=");
 
         // The second Substring argument is a length, not an end index, so this allowance trims the
@@ -103,7 +103,7 @@ public class Torberel_Game_CreateFamilyProfile : MonoBehaviour
 
         // Starts just after the first "=" and takes expiresIndex minus the allowance characters,
         // e.g. "=" at 9 and "; expires=" at 74 on Android gives 64 characters from index 10.
-        form.AddField("csrfmiddlewaretoken", Backend_Account.singleton.jalrolio_csrf_token.Substring(firstnameIndex + 1, expiresIndex - platformOS_LengthAllowance));
+        form.AddField("csrfmiddlewaretoken", Backend_Account.singleton.jalrolio_csrf_token.Substring(equalsIndex + 1, expiresIndex - platformOS_LengthAllowance));
 
         form.AddField("gender", ((int)Canvas_CreateProfile_Script.GenderIndex).ToString());
 

@@ -94,7 +94,7 @@ public class Torberel_Game_DownloadData : MonoBehaviour
 
 
 
-        int firstnameIndex = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("=");
+        int equalsIndex = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("=");
         int expiresIndex = Backend_Account.singleton.jalrolio_csrf_token.IndexOf("; expires=");
 
         int platformOS_LengthAllowance;
@@ -105,7 +105,7 @@ public class Torberel_Game_DownloadData : MonoBehaviour
 
         // Same cookie slicing as profile creation: starts after the first "=", length is
         // expiresIndex minus a per-platform allowance; throws if "; expires=" is missing.
-        form.AddField("csrfmiddlewaretoken", Backend_Account.singleton.jalrolio_csrf_token.Substring(firstnameIndex + 1, expiresIndex - platformOS_LengthAllowance));
+        form.AddField("csrfmiddlewaretoken", Backend_Account.singleton.jalrolio_csrf_token.Substring(equalsIndex + 1, expiresIndex - platformOS_LengthAllowance));
 
 
         Dictionary<string, string> headers = form.headers;
