@@ -63,10 +63,8 @@ public class Button_Login_CanvasLogin : MonoBehaviour
                         {
                             // On key down, the normal colour is made opaque white to show the
                             // button as pressed.
-                            Color32 colorVariable = new Color(1, 1, 1, 1);
-
                             ColorBlock colorBlock = Button_Login_CanvasLogin_GO.colors;
-                            colorBlock.normalColor = colorVariable;
+                            colorBlock.normalColor = new Color(1, 1, 1, 1);
                             Button_Login_CanvasLogin_GO.colors = colorBlock;
                         }
                     }
@@ -85,10 +83,8 @@ public class Button_Login_CanvasLogin : MonoBehaviour
 
                             // On release, alpha returns to 0 and the same login path as OnClick
                             // runs. Submission happens on key up, not key down.
-                            Color32 colorVariable = new Color(1, 1, 1, 0);
-
                             ColorBlock colorBlock = Button_Login_CanvasLogin_GO.colors;
-                            colorBlock.normalColor = colorVariable;
+                            colorBlock.normalColor = new Color(1, 1, 1, 0);
                             Button_Login_CanvasLogin_GO.colors = colorBlock;
 
                             // The canvas is disabled before the request starts so no input can

@@ -195,7 +195,7 @@ public class FiefMap : MonoBehaviour
             planet_script.y_coordinate = (int)y;
             
             // Habitability Index
-            if(node["habitability_index"].InnerText.ToString() != "?"){
+            if(node["habitability_index"].InnerText != "?"){
                 planet_script.habitability_index = float.Parse(node["habitability_index"].InnerText, CultureInfo.InvariantCulture);
             }
 
